@@ -19,7 +19,7 @@ public class FirebaseConnecting : MonoBehaviour
             // Exceptions are encapsulated in a System.AggregateException, which
             // flattens all the exceptions from the task pipeline into a list of
             // individual exceptions.
-        foreach (var exception in task.Exception.InnerExceptions)            
+        foreach (var exception in task.Exception.Flatten().InnerExceptions)            
         {
                 if (exception is FunctionsException)
                 {
