@@ -103,10 +103,11 @@ public static class Program
 	public static void Type(string line)
 	{
 		var words = line.Split(' ', 2);
+		var text = words.ElementAtOrDefault(1) ?? "";
 		Action click = words[0] switch
 		{
-			"name1" => () => menu.name1.text = words.ElementAtOrDefault(1) ?? "",
-			"name2" => () => menu.name2.text = words.ElementAtOrDefault(1) ?? "",
+			"name1" => () => menu.name1.text = text,
+			"name2" => () => menu.name2.text = text,
 			"result" => menu.OnResultClick,
 			"tryagain" => menu.OnTryAgainClick,
 			"history" => menu.OnhistoryClick,
