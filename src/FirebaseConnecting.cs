@@ -12,7 +12,7 @@ public class FirebaseConnecting : MonoBehaviour
 
     void Start()
     {
-      addMessage().ContinueWith((task) =>
+      CallStat().ContinueWith((task) =>
         {
         if (task.IsFaulted)
         {
@@ -21,9 +21,8 @@ public class FirebaseConnecting : MonoBehaviour
             // individual exceptions.
         foreach (var exception in task.Exception.Flatten().InnerExceptions)            
         {
-                if (exception is FunctionsException)
+                if (exception is FunctionsException functionsException)
                 {
-                    var functionsException = (FunctionsException)exception;
                 // Function error code, will be INTERNAL if the failure
                 // was not handled properly in the function call.
                 var code = functionsException.ErrorCode;
@@ -34,14 +33,13 @@ public class FirebaseConnecting : MonoBehaviour
         }
         else
         {
-            string result = task.Result;
-            print(result);
+            print(task.Result);
         }
         }
       );
     }
 
-    Task<string> addMessage()
+    Task<string> CallStat()
     {
         FirebaseFunctions functions = FirebaseFunctions.DefaultInstance;
 
