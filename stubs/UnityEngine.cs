@@ -271,5 +271,3 @@ namespace UnityEngine.SceneManagement
 		}
 	}
 }
-
-namespace UnityEngine.TextCore.LowLevel { }
