@@ -23,7 +23,7 @@ public class MainMenu : MonoBehaviour {
     public float result;
     public Text restulText;
     public bool startShowing;
-    private float temp;
+    private float shownResult;
     public ParticleSystem resultPartclies;
     public History history;
     public Text QuoteText;
@@ -71,8 +71,7 @@ public class MainMenu : MonoBehaviour {
         n1 = name1.text;
         n2 = name2.text;
 
-        bool works = n1.Length > 0 && n2.Length > 0;
-        if(works==true)
+        if(n1.Length > 0 && n2.Length > 0)
         {
             Manager.instance.PlayClickSound();
             Calculate();
@@ -96,7 +95,7 @@ public class MainMenu : MonoBehaviour {
         result = number / 99.9f;
         result = result % 100;
 
-        temp = 0;
+        shownResult = 0;
         result = result + 10;
         if (result > 100)
         {
@@ -117,19 +116,19 @@ public class MainMenu : MonoBehaviour {
 
     private void Update()
     {
-        if(startShowing==true && temp<result)
+        if(startShowing==true && shownResult<result)
         {
-            temp = temp + (result / 50);
-            if(temp>100)
+            shownResult = shownResult + (result / 50);
+            if(shownResult>100)
             {
-                temp = 100;
+                shownResult = 100;
             }
-            if(temp>result)
+            if(shownResult>result)
             {
-                temp = result;
+                shownResult = result;
             }
-            restulText.text = temp.ToString("##.##");
-        }else if(startShowing & temp >= result)
+            restulText.text = shownResult.ToString("##.##");
+        }else if(startShowing & shownResult >= result)
         {
             startShowing = false;
             ShowAd();
